@@ -76,9 +76,9 @@ namespace ZenroMex.Utilities
         {
             
             var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            foreach (var key in config.AppSettings.Settings)
+            foreach (KeyValueConfigurationElement setting in config.AppSettings.Settings)
             {
-                var name = ((System.Configuration.KeyValueConfigurationElement)(key)).Key;
+                var name = setting.Key;
                 // Reading decrypts, or returns plain text as is, so re-assigning encrypts every
                 // value once more.
                 this[name] = this[name];
